@@ -140,7 +140,7 @@ public class InterpretationScreenManager : MonoBehaviour
 			feedIconStaticView.Setup(tagGroup, artwork.foundTime);
 			bonusIconSprite.gameObject.SetActive(false);
 			
-			if (tagGroup == TagGroup.Calendar)
+			if (tagGroup == TagGroup.Date)
 				tagTypeTextMesh.text = "Day, month and date";
 			else if (tagGroup == TagGroup.Location)
 				tagTypeTextMesh.text = "Your GPS location";
@@ -288,7 +288,7 @@ public class InterpretationScreenManager : MonoBehaviour
 		Dictionary<string, string> args = new Dictionary<string, string>();
 		// Bonus results log the fixed tag "BonusMode", because foundBestTag is only read for
 		// non-bonus finds.
-		if (myArtwork.foundBonusResult == BonusResult.NoBonus) 
+		if (myArtwork.foundBonusResult == BonusResult.None) 
 		    args.Add("BestTagType", string.Empty + myArtwork.foundBestTag.tagType);
 		else
 		    args.Add("BestTagType", "BonusMode");
@@ -307,7 +307,7 @@ public class InterpretationScreenManager : MonoBehaviour
 		AudioController.Play("click_loud");
 
 		Dictionary<string, string> args = new Dictionary<string, string>();
-		if (myArtwork.foundBonusResult == BonusResult.NoBonus) 
+		if (myArtwork.foundBonusResult == BonusResult.None) 
 		    args.Add("BestTagType", string.Empty + myArtwork.foundBestTag.tagType);
 		else
 		    args.Add("BestTagType", "BonusMode");
@@ -324,7 +324,7 @@ public class InterpretationScreenManager : MonoBehaviour
 	{
 		string shakeMsg;
 		
-		if (artwork.foundBonusResult == BonusResult.NoBonus) 
+		if (artwork.foundBonusResult == BonusResult.None) 
 		{
 			shakeMsg = "I just shook Magic Welnonix Ball and it found me '" + artwork.title + "' by " + artwork.artist + ". It's a mobile app from Welnonix that uses live data like my location, the weather around me and how noisy it is to choose a piece of artwork.";
 		}
@@ -341,7 +341,7 @@ public class InterpretationScreenManager : MonoBehaviour
 	{
 		string shakeMsg;
 		
-		if (artwork.foundBonusResult == BonusResult.NoBonus) 
+		if (artwork.foundBonusResult == BonusResult.None) 
 		{
 			shakeMsg = "I shook #MagicWelnonixBall & it found me '" + artwork.title + "' by " + artwork.artist + ".";
 		}
