@@ -1,7 +1,7 @@
 // Stand-in for the servers that the game's network calls reach: the weather service and the gallery's image
 // host. It listens on 127.0.0.1; /free/v1/weather.ashx answers the weather XML built from the conditions on
-// the command line, and other paths serve the placeholder images in images/ by file name.
-// Usage: WebServer PORT [WEATHER_CODE TEMP_C WIND_MPH VISIBILITY_KM REGION]
+// the command line, and other paths serve the placeholder images in images/ (or the folder IMAGES) by file name.
+// Usage: WebServer PORT [WEATHER_CODE TEMP_C WIND_MPH VISIBILITY_KM REGION [IMAGES]]
 using System;
 using System.IO;
 using System.Net;
@@ -26,7 +26,7 @@ public static class WebServer
 			+ "<weatherDesc><![CDATA[Weather code " + Arg(args, 1, "113") + "]]></weatherDesc>"
 			+ "<windspeedMiles>" + Arg(args, 3, "5") + "</windspeedMiles><visibility>" + Arg(args, 4, "10") + "</visibility>"
 			+ "</current_condition></data>";
-		string images = Path.Combine(AppContext.BaseDirectory, "images");
+		string images = Arg(args, 6, Path.Combine(AppContext.BaseDirectory, "images"));
 
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
