@@ -282,7 +282,8 @@ public class ArtworkScreenManager : MonoBehaviour {
 		if (myArtTransitionMode && readyToShowCanvasReady == false) {
 			Debug.Log("Not ready - going to poll mode");
 			readyToShowTexture = tex;
-			readyToShowBytes = bytes;
+			// A failed load parks no bytes; an empty array still marks it parked for Update.
+			readyToShowBytes = bytes ?? new byte[0];
 			return;
 		}
 		

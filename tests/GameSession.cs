@@ -24,6 +24,7 @@ public sealed class GameSession : IDisposable
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", this.dataPath);
 		Environment.SetEnvironmentVariable("WWW_REDIRECT", "http://127.0.0.1:" + FreePort());
 		Console.SetOut(log);
+		foreach(FieldInfo field in typeof(DebugSettings).GetFields()) field.SetValue(null, false);
 	}
 
 	/// <summary>
@@ -52,7 +53,6 @@ public sealed class GameSession : IDisposable
 		foreach(Type type in typeof(EtceteraAndroidManager).Assembly.GetTypes())
 			foreach(FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
 				if(typeof(Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
-		foreach(FieldInfo field in typeof(DebugSettings).GetFields()) field.SetValue(null, false);
 
 		host = GameHost.Build();
 		host.Start();

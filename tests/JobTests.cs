@@ -274,8 +274,13 @@ public class JobTests
 	public void TheArtIsScaledToTheCameraWidth()
 	{
 		try {
-			Screen.width = 1280;
-			Screen.height = 1920;
+			Screen.width = 960;
+			Screen.height = 1440;
+			using(GameSession game = new GameSession().Start()) {
+				Assert.Equal(1.5f, game.Screen<MenuScreenManager>().contentHolder.localScale.x, 3);
+			}
+			Screen.width = 1920;
+			Screen.height = 2880;
 			using(GameSession game = new GameSession().Start()) {
 				Assert.Equal(2f, game.Screen<MenuScreenManager>().contentHolder.localScale.x, 3);
 			}

@@ -288,4 +288,110 @@ public class RuleTests
 			Assert.Equal(2, DataModule.Instance().feedPopupCount);
 		}
 	}
+
+	[Fact]
+	public void CollectionGesturesZoomToggleTheControlsAndTurnTheView()
+	{
+		using(GameSession game = new GameSession().Serve().Start()) {
+			game.Feeds("location");
+			game.Do("location 51.5079 -0.0994");
+			game.Divine();
+			game.Do("back", "wait 3", "press MenuScreenManager MyArt_Btn", "wait 1");
+			ArtworkScreenManager artwork = game.Screen<ArtworkScreenManager>();
+			Transform zoom = artwork.artTransformationHolder;
+
+			game.Do("pinch 10", "pinch 10");
+			Assert.InRange(zoom.localScale.x, 1.05f, 1.2f);
+			game.Do("pinch -100", "fingerup", "wait 1");
+			Assert.Equal(1f, zoom.localScale.x);
+
+			Thread.Sleep(350);
+			game.Do("tap 320 480", "tap 320 480");
+			Assert.Equal(2f, zoom.localScale.x);
+			game.Do("swipe left", "wait 1", "tap 320 480", "tap 320 480");
+			Assert.DoesNotContain("Changing my art", game.Log);
+			Assert.Equal(1f, zoom.localScale.x);
+
+			game.Do("tap 320 480", "wait 1", "press ArtworkScreenManager Back_Btn", "wait 1");
+			Assert.Equal(0f, artwork.transform.localPosition.x);
+			Thread.Sleep(350);
+			game.Do("tap 320 480", "wait 1");
+
+			game.Do("orient LandscapeLeft", "wait 1");
+			Assert.Equal(90f, Camera.main.transform.localEulerAngles.z, 3);
+			game.Do("orient Portrait", "wait 1");
+			Assert.Equal(0f, Camera.main.transform.localEulerAngles.z, 3);
+			game.Do("press ArtworkScreenManager Back_Btn", "wait 1");
+			Assert.Equal(1.5f * 640, artwork.transform.localPosition.x, 3);
+		}
+	}
+
+	[Fact]
+	public void AnUnavailableImageOffersItsLinkAndAFailedLoadShowsTheErrorPanel()
+	{
+		using(GameSession game = new GameSession().Serve().Start()) {
+			game.Feeds("location");
+			game.Do("location 48.85 2.35");
+			game.Divine();
+			game.Do("back", "wait 3", "location 51.5079 -0.0994");
+			game.Divine();
+			game.Do("back", "wait 3");
+			File.Delete(Path.Combine(game.dataPath, "MyArtImages", "MB0005.bytes"));
+			Environment.SetEnvironmentVariable("WWW_REDIRECT", "http://127.0.0.1:1");
+
+			game.Do("press MenuScreenManager MyArt_Btn", "wait 1");
+			ArtworkScreenManager artwork = game.Screen<ArtworkScreenManager>();
+			Assert.True(artwork.dacsUnavailableHolder.gameObject.activeSelf);
+			game.Do("tap 320 480");
+			Assert.Contains("#ALERT: Open Link?", game.Log);
+			game.Do("alert Yes");
+			Assert.Contains("#APPLICATION: OpenURL http://images.gallery.example/art/MB0006.png", game.Log);
+
+			game.Do("press ArtworkScreenManager NextArt_Btn", "wait 1");
+			Assert.True(artwork.imageErrorHolder.gameObject.activeSelf);
+			Assert.False(artwork.artworkCanvas.activeSelf);
+			game.Do("press ArtworkScreenManager Back_Btn", "wait 1");
+			Assert.True(game.Screen<MenuScreenManager>().bottomButtonHolder.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TheLeverGivesMetresNearByAndTheCheatButtonSkipsTheDistance()
+	{
+		using(GameSession game = new GameSession().Start()) {
+			Assert.False(game.Screen<MenuScreenManager>().bonusCheatButton.gameObject.activeSelf);
+			game.Do("location 51.5079 -0.0944", "toggle MenuScreenManager bonusLeverButton BonusLever_Btn");
+			Assert.Matches(@"You are 3\d\d(\.\d+)? m from Welnonix Modern", game.Log);
+			Assert.False(DataModule.Instance().bonusModeActivated);
+		}
+		using(GameSession game = new GameSession()) {
+			DebugSettings.bonusCheatButton = true;
+			game.Start();
+			Assert.True(game.Screen<MenuScreenManager>().bonusCheatButton.gameObject.activeSelf);
+			game.Do("press MenuScreenManager BonusCheat_Btn");
+			Assert.True(DataModule.Instance().bonusModeActivated);
+		}
+	}
+
+	[Fact]
+	public void FifteenSwingsAreNotAShakeAndATapOnTheHandStartsOneFeedOnly()
+	{
+		using(GameSession game = new GameSession().Start()) {
+			game.Do("shake 15", "wait 2.5");
+			Assert.False(game.Screen<FeedScreenManager>().screenActive);
+			game.Do("press MenuScreenManager Hand_Btn", "wait 2.1", "press MenuScreenManager Hand_Btn", "wait 2.1");
+			Assert.True(game.Screen<FeedScreenManager>().screenActive);
+			Assert.Equal(2, game.Log.Split("#AUDIO: play fly_in_loud").Length);
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyCountsOnlyOnAndroid()
+	{
+		using(GameSession game = new GameSession().Start()) {
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			game.Do("press MenuScreenManager About_Btn", "wait 1", "back", "wait 1");
+			Assert.Equal(0f, game.Screen<AboutScreenManager>().transform.localPosition.x);
+		}
+	}
 }
