@@ -150,7 +150,7 @@ namespace UnityEngine
 			string folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
 			if(!Directory.Exists(folder)) return null;
 			foreach(string file in Directory.GetFiles(folder, Path.GetFileName(path) + ".*"))
-				return new TextAsset { name = path, bytes = File.ReadAllBytes(file) };
+				return new TextAsset { bytes = File.ReadAllBytes(file) };
 			return null;
 		}
 

@@ -76,7 +76,6 @@ namespace UnityEngine
 			this.name = name;
 			transform = new Transform();
 			transform.gameObject = this;
-			transform.name = name;
 			components.Add(transform);
 			Runtime.objects.Add(this);
 		}
@@ -101,7 +100,6 @@ namespace UnityEngine
 		{
 			Component component = (Component)Activator.CreateInstance(type);
 			component.gameObject = this;
-			component.name = name;
 			components.Add(component);
 			if(Runtime.running) Runtime.Call(component, "Awake");
 			return component;
