@@ -166,6 +166,7 @@ public class FeedScreenManager : MonoBehaviour
 		// Cancels any pending NextFeed, Check or popup Invoke calls, so a Back press in the middle
 		// of a feed does not move a hidden screen forward.
 		CancelInvoke();
+		iTween.StopByName("feed_view_fade_out");
 		
 		MenuScreenManager.Instance.ReturnFromFeedMode();
 		

@@ -267,6 +267,10 @@ public class JobTests
 			Assert.False(game.Screen<FeedScreenManager>().screenActive);
 			Assert.Contains("Return from feed mode complete", game.Log);
 			Assert.True(game.Screen<MenuScreenManager>().bottomButtonHolder.activeSelf);
+			// Back while the date stage fades out: the hidden feed goes no further.
+			game.Do("shake", "wait 5", "back", "wait 40");
+			Assert.DoesNotContain("#DATA: chose", game.Log);
+			Assert.True(game.Screen<MenuScreenManager>().bottomButtonHolder.activeSelf);
 		}
 	}
 
