@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -205,8 +206,8 @@ public class FeedInput {
 			return;
 		}
 
-		string baseURL = "http://api.worldweatheronline.com/free/v1/weather.ashx";
-		baseURL += "?q=" + latitude + "," + longitude;
+		string baseURL = "https://api.worldweatheronline.com/free/v1/weather.ashx";
+		baseURL += "?q=" + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture);
 		baseURL += "&format=xml";
 		baseURL += "&num_of_days=1";
 		baseURL += "&date=today";

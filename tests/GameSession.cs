@@ -2,6 +2,7 @@
 // data in a folder of its own and, where asked, the stand-in web server on a free loopback port. Without the
 // server, WWW_REDIRECT points at a closed loopback port, so every web load fails.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -14,6 +15,7 @@ public sealed class GameSession : IDisposable
 {
 	private static readonly TextWriter console = Console.Out;
 	private readonly StringWriter log = new StringWriter();
+	private readonly CultureInfo culture = CultureInfo.CurrentCulture;
 	private HttpListener server;
 	public readonly string dataPath;
 	public GameHost host;
@@ -121,6 +123,7 @@ public sealed class GameSession : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(console);
+		CultureInfo.CurrentCulture = culture;
 		if(server != null) server.Close();
 		if(Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 	}

@@ -1,5 +1,6 @@
 // One test a job of ../shared/JOBS.md, driven from the start through the example host's scene and commands.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,8 @@ public class JobTests
 	public void TheFeedReadsEachStageInTurnWithLocationAndWeather()
 	{
 		using(GameSession game = new GameSession().Serve("113", "21", "5", "10", "London").Start()) {
+			// A device that writes numbers with a decimal comma still asks for the weather at its position.
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			game.Do("location 51.5079 -0.0994", "shake", "wait 24");
 			string log = game.Log;
 			int date = log.IndexOf("#TEXT: dayOfWeekTextMesh: " + DateTime.Now.DayOfWeek);

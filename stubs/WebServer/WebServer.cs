@@ -1,8 +1,10 @@
 // Stand-in for the servers that the game's network calls reach: the weather service and the gallery's image
-// host. It listens on 127.0.0.1; /free/v1/weather.ashx answers the weather XML built from the conditions on
-// the command line, and other paths serve the placeholder images in images/ (or the folder IMAGES) by file name.
+// host. It listens on 127.0.0.1; /free/v1/weather.ashx, asked for a place q=LATITUDE,LONGITUDE in decimal
+// degrees, answers the weather XML built from the conditions on the command line, and other paths serve the
+// placeholder images in images/ (or the folder IMAGES) by file name.
 // Usage: WebServer PORT [WEATHER_CODE TEMP_C WIND_MPH VISIBILITY_KM REGION [IMAGES]]
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Security;
@@ -42,7 +44,10 @@ public static class WebServer
 				}
 				string path = context.Request.Url.AbsolutePath;
 				string file = Path.Combine(images, Path.GetFileName(path));
-				byte[] body = path == "/free/v1/weather.ashx" ? Encoding.UTF8.GetBytes(weather) : File.Exists(file) ? File.ReadAllBytes(file) : null;
+				string[] place = (context.Request.QueryString["q"] ?? "").Split(',');
+				double degrees;
+				bool located = place.Length == 2 && double.TryParse(place[0], NumberStyles.Float, CultureInfo.InvariantCulture, out degrees) && double.TryParse(place[1], NumberStyles.Float, CultureInfo.InvariantCulture, out degrees);
+				byte[] body = path == "/free/v1/weather.ashx" ? (located ? Encoding.UTF8.GetBytes(weather) : null) : File.Exists(file) ? File.ReadAllBytes(file) : null;
 				context.Response.StatusCode = body == null ? 404 : 200;
 				if(body != null) context.Response.OutputStream.Write(body, 0, body.Length);
 				context.Response.Close();
