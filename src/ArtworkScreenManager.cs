@@ -339,6 +339,8 @@ public class ArtworkScreenManager : MonoBehaviour {
 	}
 	
 	private void PutImageOnCanvas(Texture2D tex) {
+		// Every image's texture is made for the canvas at its load, so the one it replaces is freed.
+		Destroy(artworkCanvas.renderer.material.mainTexture);
 		artworkCanvas.renderer.material.mainTexture = tex;
 		artworkCanvas.renderer.material.mainTextureScale = new Vector2(1.0f, 1.0f);
 	    

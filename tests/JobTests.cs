@@ -121,8 +121,12 @@ public class JobTests
 			game.Do("back", "wait 3", "press MenuScreenManager MyArt_Btn", "wait 1");
 			Assert.Contains("#TEXT: myArtTopTextMesh: Artwork 1/2 divined at:", game.Log);
 			Assert.Contains("#TEXT: myArtDateTextMesh: " + DataModule.Instance().GetMyArtAtIndex(0).MyArtDateTimeString(), game.Log);
+			Material canvas = game.Screen<ArtworkScreenManager>().artworkCanvas.renderer.material;
+			Texture first = canvas.mainTexture;
 			game.Do("press ArtworkScreenManager NextArt_Btn", "wait 1");
 			Assert.EndsWith("Artwork 2/2 divined at:", LastText(game, "myArtTopTextMesh"));
+			// The image paged away from is freed; the one shown is not.
+			Assert.True(first == null && canvas.mainTexture != null);
 			game.Do("press ArtworkScreenManager NextArt_Btn", "wait 1");
 			Assert.EndsWith("Artwork 1/2 divined at:", LastText(game, "myArtTopTextMesh"));
 			game.Do("swipe right", "wait 1");

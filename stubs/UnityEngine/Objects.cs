@@ -6,9 +6,40 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+	/// <summary>
+	/// As in the engine, a destroyed object compares equal to null.
+	/// </summary>
 	public class Object
 	{
 		public string name;
+		private bool destroyed;
+
+		public static void Destroy(Object obj)
+		{
+			if((object)obj != null) obj.destroyed = true;
+		}
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool aGone = (object)a == null || a.destroyed;
+			bool bGone = (object)b == null || b.destroyed;
+			return aGone || bGone ? aGone && bGone : (object)a == (object)b;
+		}
+
+		public static bool operator !=(Object a, Object b)
+		{
+			return !(a == b);
+		}
+
+		public override bool Equals(object other)
+		{
+			return base.Equals(other);
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode();
+		}
 	}
 
 	public class Component : Object
