@@ -245,6 +245,8 @@ public class FeedScreenManager : MonoBehaviour
 		}
 		else if(currentStage == FeedStage.TimeOfDay)
 		{
+			AudioController.Play("time_loud");
+			
 			FeedInput.Instance().ReadTimeFeed();
 			
 			hourTextMesh.text = FeedInput.feedHour.ToString().PadLeft(2,'0');

@@ -629,6 +629,10 @@ public class MenuScreenManager : MonoBehaviour {
 			bonusLevelTextMesh.text = bonusLeverButton.IsOn ? "Manual" : "Auto";
 			bonusLevelTextMesh.Commit();
 		}
+		else {
+			// The toggle has already flipped; while the menu takes no input it is put back.
+			bonusLeverButton.IsOn = !bonusLeverButton.IsOn;
+		}
 	}
 	
 	void BonusCheat_Btn() {
