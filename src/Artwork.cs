@@ -194,16 +194,14 @@ public class Artwork
 	/// The tick suffix gives each save of the same artwork a different name.
 	/// </summary>
 	public string SaveFilename(){
-		return string.Empty + artID + "_" + DateTime.Now.Ticks;
+		return artID + "_" + DateTime.Now.Ticks;
 	}
 
 	public string MyArtDateTimeString(){
-		string timeString = string.Empty;
 		// Zero-padding gives a fixed-width time, e.g. 9:05 becomes "09:05".
-		timeString += foundTime.Hour.ToString().PadLeft(2, '0') + ":" +  foundTime.Minute.ToString().PadLeft(2, '0');
+		string timeString = foundTime.Hour.ToString().PadLeft(2, '0') + ":" +  foundTime.Minute.ToString().PadLeft(2, '0');
 
-		string dateString = string.Empty;
-		dateString += UtilityFunctions.GetStringForWeekday(foundTime.DayOfWeek, true) + " " + UtilityFunctions.GetStringForMonth(foundTime.Month, false) + " " + foundTime.Day + " " + foundTime.Year;
+		string dateString = UtilityFunctions.GetStringForWeekday(foundTime.DayOfWeek, true) + " " + UtilityFunctions.GetStringForMonth(foundTime.Month, false) + " " + foundTime.Day + " " + foundTime.Year;
 
 		return timeString + ", " + dateString;
 	}

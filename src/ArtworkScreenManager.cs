@@ -223,14 +223,14 @@ public class ArtworkScreenManager : MonoBehaviour {
 			Vector3 artistSize = artistTextMesh.GetEstimatedMeshBoundsForString(artistTextMesh.text).size;
 			// Lays the texts out from the top down: the title sits 10 units under the artist, the
 			// button sits 50 under the title, and the box grows with both text heights.
-			float artistY = artistTextMesh.transform.localPosition.y - artistSize.y * 1.0f - 10.0f;
+			float artistY = artistTextMesh.transform.localPosition.y - artistSize.y - 10.0f;
 			artTitleTextMesh.transform.localPosition = new Vector3(0.0f, artistY, artTitleTextMesh.transform.localPosition.z);
 		
 			artTitleTextMesh.text = artwork.title;
 			artTitleTextMesh.Commit();
 			
 			Vector3 titleSize = artTitleTextMesh.GetEstimatedMeshBoundsForString(artTitleTextMesh.text).size;
-			float titleY = artTitleTextMesh.transform.localPosition.y - titleSize.y * 1.0f - 50.0f;
+			float titleY = artTitleTextMesh.transform.localPosition.y - titleSize.y - 50.0f;
 			chosenWhyButton.transform.localPosition = new Vector3(0.0f, titleY, chosenWhyButton.transform.localPosition.z);
 			
 			float boxHeight = 143.0f + artistSize.y + titleSize.y;
@@ -479,9 +479,9 @@ public class ArtworkScreenManager : MonoBehaviour {
 		// A positive x means the canvas left to the right (PrevArt), so the new one must enter
 		// from the left, and the other way round.
 		if (newPos.x > 0) {
-			newPos.x = 1.0f * UtilityFunctions.GetCamWorldWidth() * -1.0f;
+			newPos.x = -UtilityFunctions.GetCamWorldWidth();
 		} else {
-			newPos.x = 1.0f * UtilityFunctions.GetCamWorldWidth();
+			newPos.x = UtilityFunctions.GetCamWorldWidth();
 		}
 		artTransformationHolder.transform.localPosition = newPos;
 		
@@ -602,19 +602,17 @@ public class ArtworkScreenManager : MonoBehaviour {
 		
 		StartSmoke();
 		
-		float scaleFactor = 1.0f;
-		
 		Hashtable args = new Hashtable();
 		args.Add("x", 1.0f);
 		args.Add("y", 1.0f);
-		args.Add("time", bigRevealTime * scaleFactor);
+		args.Add("time", bigRevealTime);
 		args.Add("easetype", "easeOutSine");
 		iTween.ScaleTo(revealArtworkGrower.gameObject, args);
 		
 		Hashtable args2 = new Hashtable();
 		args2.Add("from", 0.0f);
 		args2.Add("to", 1.0f);
-		args2.Add("time", bigRevealTime * scaleFactor);
+		args2.Add("time", bigRevealTime);
 		args2.Add("easetype", "easeInSine");
 		args2.Add("onupdate", "FadeCanvas");
 		args2.Add("onupdatetarget", this.gameObject);

@@ -74,7 +74,7 @@ public class BallShaker : MonoBehaviour {
 			ShakeFinished();
 		} else if(shakeCounter > 0 && shakeCounter <= kShakeMax) {
 			// Glow alpha is shakeCounter / 15, so 6 swings give 0.4. The 16th swing finishes.
-			SetFadeGlow((float)((float)shakeCounter / kShakeMax));
+			SetFadeGlow(shakeCounter / kShakeMax);
 		}
 		
 	}

@@ -28,7 +28,7 @@ public class FeedIconStaticView : MonoBehaviour {
 		
 		if(tagGroup == TagGroup.Date) {
 			// Enum ToString gives the English name, such as "Monday", whatever the culture.
-			dayOfWeekTextMesh.text = "" + foundTime.DayOfWeek.ToString();
+			dayOfWeekTextMesh.text = foundTime.DayOfWeek.ToString();
 			// tk2d text meshes need Commit before a text change shows.
 			dayOfWeekTextMesh.Commit();
 			

@@ -103,8 +103,7 @@ public class SaveModule {
 	public static bool LoadBonusMode() {
 		// A value that was never saved reads as false here and as 0 in the int loaders below.
 		if(!ES2.Exists(GetGeneralTagPath(bonusModeTag))) return false;
-		bool returnBool = ES2.Load<bool>(GetGeneralTagPath(bonusModeTag));
-		return returnBool;
+		return ES2.Load<bool>(GetGeneralTagPath(bonusModeTag));
 	}
 
 
@@ -114,8 +113,7 @@ public static void SaveFeedPopup(int num) {
 	
 	public static int LoadFeedPopup() {
 		if(!ES2.Exists(GetGeneralTagPath(feedPopupTag))) return 0;
-		int returnInt = ES2.Load<int>(GetGeneralTagPath(feedPopupTag));
-		return returnInt;
+		return ES2.Load<int>(GetGeneralTagPath(feedPopupTag));
 	}	
 
 
@@ -127,8 +125,7 @@ public static void SaveRaterSignificantEvents(int num) {
 	
 	public static int LoadRaterSignificantEvents() {
 		if(!ES2.Exists(GetGeneralTagPath(raterSignificantEventsTag))) return 0;
-		int returnInt = ES2.Load<int>(GetGeneralTagPath(raterSignificantEventsTag));
-		return returnInt;
+		return ES2.Load<int>(GetGeneralTagPath(raterSignificantEventsTag));
 	}	
 
 

@@ -45,7 +45,7 @@ public class XMLNode : Hashtable {
 			
 			if (reply is ArrayList) {
 				// The explicit cast throws unless the stored list is really an XMLNodeList.
-				currentNodeList = (XMLNodeList)(reply as ArrayList);
+				currentNodeList = (XMLNodeList)reply;
 				// do list operation next time thru
 				fetchingListItem = true; 
 				continue;

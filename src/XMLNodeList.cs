@@ -9,9 +9,8 @@ public class XMLNodeList : ArrayList
 	
 	
 	public XMLNode Pop() {
-		XMLNode lastNode = null;
 		// Throws on an empty list.
-		lastNode = (XMLNode)this[this.Count - 1];
+		XMLNode lastNode = (XMLNode)this[this.Count - 1];
 		Remove(lastNode);
 		return lastNode;
 	}
