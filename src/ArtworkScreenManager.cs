@@ -167,7 +167,7 @@ public class ArtworkScreenManager : MonoBehaviour {
 		whyButton.position = new Vector3(pos2.x, pos2.y, whyButton.position.z);
 		whyButton.localPosition = new Vector3(UtilityFunctions.GetCamWorldWidth() * (0.5f - UtilityFunctions.backWidthFactor), whyButton.localPosition.y, whyButton.localPosition.z);
 	
-		Vector3 pos3 = Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height * 0.94f, 0));
+		Vector3 pos3 = Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height * UtilityFunctions.backHeightFactor, 0));
 		feedIconHolder.transform.position = new Vector3(feedIconHolder.transform.position.x, pos3.y, feedIconHolder.transform.position.z);
 		
 		blackBackground.transform.localScale = new Vector3(UtilityFunctions.GetCamWorldWidth(), UtilityFunctions.GetCamWorldHeight(), 1.0f);

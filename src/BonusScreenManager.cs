@@ -7,10 +7,6 @@ using System.Collections;
 /// </summary>
 public class BonusScreenManager : MonoBehaviour
 {
-	/// <summary>
-	/// These closed positions must match the x and y values in CloseCurtains, or the reset will
-	/// make the curtains jump.
-	/// </summary>
 	public const float curtainTime = 1.1f;
 	public const float leftCurtainClosed = 70f;
 	public const float rightCurtainClosed = -50f;
@@ -148,14 +144,14 @@ public class BonusScreenManager : MonoBehaviour
 	void CloseCurtains()
 	{
 		Hashtable ht1 = new Hashtable();
-		ht1.Add("x", 70);
+		ht1.Add("x", leftCurtainClosed);
 		ht1.Add("time", curtainTime);
 		ht1.Add("isLocal", true);
 		ht1.Add("easetype", "easeInOutSine");
 		iTween.MoveTo(leftCurtain.gameObject, ht1);
 		
 		Hashtable ht2 = new Hashtable();
-		ht2.Add("x", -50);
+		ht2.Add("x", rightCurtainClosed);
 		ht2.Add("time", curtainTime);
 		ht2.Add("isLocal", true);
 		ht2.Add("easetype", "easeInOutSine");
@@ -164,7 +160,7 @@ public class BonusScreenManager : MonoBehaviour
 		Hashtable ht3 = new Hashtable();
 		// The top curtain's callback moves on to the result; the quiz ends only after the curtains
 		// have closed over it.
-		ht3.Add("y", 275);
+		ht3.Add("y", topCurtainClosed);
 		ht3.Add("time", curtainTime);
 		ht3.Add("isLocal", true);
 		ht3.Add("easetype", "easeInOutSine");
