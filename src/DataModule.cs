@@ -226,7 +226,7 @@ public class DataModule {
 	/// <summary>
 	/// True once, when the finds reach the threshold.
 	/// </summary>
-	public bool RaterSignificantEventOccured() {
+	public bool RaterSignificantEventOccurred() {
 		if(raterSignificantEvents != raterSignificantEventsThreshold) return false;
 		
 		raterSignificantEvents++;

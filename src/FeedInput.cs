@@ -123,12 +123,12 @@ public class FeedInput {
 
 	public float ReadMicrophoneFeed() {
 
-		int dec = 128;
-		float[] waveData = new float[dec];
+		int sampleCount = 128;
+		float[] waveData = new float[sampleCount];
 
 		// Reads the 128 samples just behind the write position, with one spare sample as margin.
 		// Just after the loop wraps the position is below 129, and the read is skipped.
-		int maxMicPos = Microphone.GetPosition(null) - (dec+1);
+		int maxMicPos = Microphone.GetPosition(null) - (sampleCount+1);
 
 		if(clipRecord == null) {
 			Debug.LogWarning("#FEED: Trying to get mic level when clip is null");
@@ -146,7 +146,7 @@ public class FeedInput {
 
 		// The peak of the squared samples, square-rooted, is the largest absolute amplitude, e.g.
 		// samples -0.4 and 0.25 give 0.4.
-		for(int i = 0; i < dec; ++i) {
+		for(int i = 0; i < sampleCount; ++i) {
 			float wavePeak = waveData[i] * waveData[i];
 			if(levelMax < wavePeak) {
 				levelMax = wavePeak;

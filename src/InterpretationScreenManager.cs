@@ -169,8 +169,8 @@ public class InterpretationScreenManager : MonoBehaviour
 		float artistTextHeight = artistTextMesh.GetEstimatedMeshBoundsForString(artistTextMesh.text).size.y;
 		
 		// Each line sits 10 units below the bottom of the text above it.
-		float testTextPositionY = artistTextMesh.transform.localPosition.y - artistTextHeight - 10;
-		artTitleTextMesh.transform.localPosition = new Vector3(artTitleTextMesh.transform.localPosition.x, testTextPositionY, artTitleTextMesh.transform.localPosition.z);
+		float titleTextPositionY = artistTextMesh.transform.localPosition.y - artistTextHeight - 10;
+		artTitleTextMesh.transform.localPosition = new Vector3(artTitleTextMesh.transform.localPosition.x, titleTextPositionY, artTitleTextMesh.transform.localPosition.z);
 		
 		artTitleTextMesh.text = artwork.title;
         artTitleTextMesh.Commit();              
@@ -251,11 +251,11 @@ public class InterpretationScreenManager : MonoBehaviour
 	{
 		screenActive = false;
 		// Buttons move to z -1 during the flip and return to z 20 on completion.
-		TranstionStarts();
+		TransitionStarts();
 		artFlipTransition.StartTransitionToFront();
 	}
 	
-	private void TranstionStarts()
+	private void TransitionStarts()
 	{
 		facebookButton.transform.localPosition = new Vector3(facebookButton.transform.localPosition.x, facebookButton.transform.localPosition.y, -1);
 		twitterButton.transform.localPosition = new Vector3(twitterButton.transform.localPosition.x, twitterButton.transform.localPosition.y, -1);

@@ -115,7 +115,7 @@ public class MenuScreenManager : MonoBehaviour {
 	/// the same time as the fade.
 	/// </summary>
 	public void PreGoToFeedMode() {
-		FaedOutTriangle(); //this eventualy calls GoToFeedMode()
+		FadeOutTriangle(); //this eventualy calls GoToFeedMode()
 		
 		ballShaker.AnimateReset();
 	}
@@ -185,7 +185,7 @@ public class MenuScreenManager : MonoBehaviour {
 	public void ReturnFromArtwork() {
 		RaiseHand();
 		
-		if (DataModule.Instance().RaterSignificantEventOccured()) {
+		if (DataModule.Instance().RaterSignificantEventOccurred()) {
 			EtceteraAndroid.askForReviewSetButtonTitles("Remind me later", "No thanks", "Rate now!");
 			EtceteraAndroid.askForReviewNow("Rate this App?", "If you like Magic Welnonix Ball, please rate it in the Google Play Store!", false);
 		}
@@ -539,7 +539,7 @@ public class MenuScreenManager : MonoBehaviour {
 	/// Its completion callback is the step that moves on to GoToFeedMode. If this tween is
 	/// cancelled, the feed never starts.
 	/// </summary>
-	void FaedOutTriangle() {
+	void FadeOutTriangle() {
 		StopPinkTriangle();
 		Hashtable args = new Hashtable();
 		args.Add("name", "fade_out_triangle");	
@@ -549,7 +549,7 @@ public class MenuScreenManager : MonoBehaviour {
 		args.Add("easetype", "linear");
 		args.Add("onupdate", "SetTriangleGlow");
 		args.Add("onupdatetarget", gameObject);
-		args.Add("oncomplete", "FaedOutTriangleComplete");
+		args.Add("oncomplete", "FadeOutTriangleComplete");
 		args.Add("oncompletetarget", gameObject);
 		iTween.ValueTo(this.gameObject, args);
 	}
@@ -559,7 +559,7 @@ public class MenuScreenManager : MonoBehaviour {
 		pinkTriangleText.color = new Color(pinkTriangleText.color.r, pinkTriangleText.color.g, pinkTriangleText.color.b, value);
 	}
 	
-	void FaedOutTriangleComplete() {
+	void FadeOutTriangleComplete() {
 		GoToFeedMode();
 	}
 	
